@@ -157,7 +157,7 @@ namespace TriggerCh1_Dll_Space
        /// three bytes; an odd trailing character is dropped and a pair that is not hex leaves that
        /// byte 0.
        /// </summary>
-       private byte[] getHexData(string strData)
+       internal static byte[] getHexData(string strData)
        {
            Program.TempStr = strData;
            Program.TempStr = Program.TempStr.Replace(" ", "");

@@ -852,7 +852,7 @@ namespace TriggerCh1_Dll_Space
         /// XOR of every byte in the hex text, as two uppercase digits, for example "0102" gives
         /// "03"; text that is odd-length or not hex gives an empty string.
         /// </summary>
-        void GetCheckNum2(string checkNum, out string CheckNum)
+        internal static void GetCheckNum2(string checkNum, out string CheckNum)
        {
            try
            {
