@@ -398,13 +398,14 @@ namespace TriggerCh1_Dll_Space
 
 
         /// <summary>
-        /// Must run before a frame is sent. It clears the TCP receive text and records the pending
+        /// Must run before a frame is sent. It clears the receive text and records the pending
         /// command on both transports, so the reply parser reads the next reply against this
         /// command. Skipping it would make the reply be decoded against the previous command.
         /// </summary>
         private void SetCmd(string CmdIn)
         {
             tcpIP.cls_myJudgeString.strrecv = "";
+            SerialPortUtils.cls_myJudgeString.strrecv = "";
             tcpIP.cls_myJudgeString.strOper = CmdIn;
             SerialPortUtils.cls_myJudgeString.strOper = CmdIn;
         }
@@ -680,11 +681,11 @@ namespace TriggerCh1_Dll_Space
         public void getreadFilter(ref string strFilterWidth, ref string strFangDouDongWidth, ref
             string strStartWidth, ref string strEndWidth, ref string strMaxSimpleInter)
         {
-            strFilterWidth = tcpIP.cls_myJudgeString.strFilterWidth;
-            strFangDouDongWidth = tcpIP.cls_myJudgeString.strFangDouDongWidth;
-            strStartWidth = tcpIP.cls_myJudgeString.strStartWidth;
-            strEndWidth = tcpIP.cls_myJudgeString.strEndWidth;
-            strMaxSimpleInter = tcpIP.cls_myJudgeString.strMaxSimpleInter;
+            if (bconnectTCP) strFilterWidth = tcpIP.cls_myJudgeString.strFilterWidth; else if (bopenPort) strFilterWidth = SerialPortUtils.cls_myJudgeString.strFilterWidth;
+            if (bconnectTCP) strFangDouDongWidth = tcpIP.cls_myJudgeString.strFangDouDongWidth; else if (bopenPort) strFangDouDongWidth = SerialPortUtils.cls_myJudgeString.strFangDouDongWidth;
+            if (bconnectTCP) strStartWidth = tcpIP.cls_myJudgeString.strStartWidth; else if (bopenPort) strStartWidth = SerialPortUtils.cls_myJudgeString.strStartWidth;
+            if (bconnectTCP) strEndWidth = tcpIP.cls_myJudgeString.strEndWidth; else if (bopenPort) strEndWidth = SerialPortUtils.cls_myJudgeString.strEndWidth;
+            if (bconnectTCP) strMaxSimpleInter = tcpIP.cls_myJudgeString.strMaxSimpleInter; else if (bopenPort) strMaxSimpleInter = SerialPortUtils.cls_myJudgeString.strMaxSimpleInter;
 
         }
         /// <summary>
@@ -999,20 +1000,20 @@ namespace TriggerCh1_Dll_Space
 
 
         /// <summary>
-        /// Reads the TCP parser only.
+        /// Reads the parser of the flagged transport, TCP first, as getreadInfo does.
         /// </summary>
         public void getTriggerstatus(ref bool bstatus)
         {
-            tcpIP.cls_myJudgeString.getTriggerstatus(ref bstatus);
+            if (bconnectTCP) tcpIP.cls_myJudgeString.getTriggerstatus(ref bstatus); else if (bopenPort) SerialPortUtils.cls_myJudgeString.getTriggerstatus(ref bstatus);
         }
 
         /// <summary>
-        /// The status and frequency come from the last parsed "09" reply on the TCP side.
+        /// The status and frequency come from the last parsed "09" reply on the flagged transport.
         /// </summary>
         public void getTriggerstatus2(ref bool bstatus, ref long lFreq)
         {
-            bstatus = tcpIP.cls_myJudgeString.btriggerstatus2;
-            lFreq = tcpIP.cls_myJudgeString.lfreq;
+            if (bconnectTCP) bstatus = tcpIP.cls_myJudgeString.btriggerstatus2; else if (bopenPort) bstatus = SerialPortUtils.cls_myJudgeString.btriggerstatus2;
+            if (bconnectTCP) lFreq = tcpIP.cls_myJudgeString.lfreq; else if (bopenPort) lFreq = SerialPortUtils.cls_myJudgeString.lfreq;
         }
 
         /// <summary>

@@ -1,6 +1,6 @@
 // Stand-in for the camera-trigger controller hardware, which this machine lacks. It is not the
-// device: it answers the frames of ../shared/protocol.md from what it was sent, so the library can
-// be run as a host runs it.
+// device: it answers the library's frames from what it was sent, so the library can be run as a
+// host runs it.
 //   dotnet run --project stubs/TriggerDevice -- PORT [TTY]
 // listens on 127.0.0.1:PORT and, with TTY, also serves that serial device (the device end of a
 // socat pair).

@@ -95,6 +95,18 @@ public class TransportTests
             Assert.Equal(eTriggerMode.Autotrig, parm.eTriggerControl);
             Assert.Equal(100000, parm.nInSourceFre);
 
+            // A bad checksum leaves its rest in the buffer; the next command must start clean.
+            device.Write("$0101*0F\r\n");
+            Assert.True(Got(got, "返回不正确：校验码不正确"));
+            dll.SendData(dll.GetTriggerStatusData2());
+            device.Write("$0901000003E800*76\r\n");
+            Assert.True(Got(got, "返回正确"));
+            bool running = false;
+            long freq = 0;
+            dll.getTriggerstatus2(ref running, ref freq);
+            Assert.True(running);
+            Assert.Equal(1000, freq);
+
             Assert.True(dll.closeSerialPort());
             Assert.Equal(new object[] { true, false }, status);
         }
