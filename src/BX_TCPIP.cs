@@ -43,11 +43,12 @@ namespace TriggerCh1_Dll_Space
                tbxIP = tbxIPIn;
                tbxPort = tbxPortIn;
                IPEndPoint ipEndPoint = new IPEndPoint(ip, port);
+               if (tcpClient != null) tcpClient.Close();
                tcpClient = new TcpClient();
                tcpClient.Connect(ipEndPoint);
 
-               // Each successful connect starts a new receive thread bound to that client, so a
-               // reconnect leaves the old thread reading its own old client until it fails.
+               // Each successful connect starts a new receive thread bound to that client; a
+               // reconnect closes the old client, so the old thread's read fails and it ends.
                Thread th = new Thread(ReceiveThread);
                th.Priority = ThreadPriority.Highest;
                th.IsBackground = true;
@@ -135,19 +136,24 @@ namespace TriggerCh1_Dll_Space
        }
 
        /// <summary>
-       /// When the socket is down this only reconnects and the given data is not sent.
+       /// When the socket is down, or was never connected, this only reconnects and the given
+       /// data is not sent; a write that fails is dropped, and the next call reconnects.
        /// </summary>
        internal void sendHeartOrder(string strData)
        {
-           if (!tcpClient.Connected)
+           if (tcpClient == null || !tcpClient.Connected)
            {
                connectTCP(tbxIP, tbxPort);
            }
            else
            {
-               byte[] buffer = getHexData(strData);
-               NetworkStream netStream = tcpClient.GetStream();
-               netStream.Write(buffer, 0, buffer.Length);
+               try
+               {
+                   byte[] buffer = getHexData(strData);
+                   NetworkStream netStream = tcpClient.GetStream();
+                   netStream.Write(buffer, 0, buffer.Length);
+               }
+               catch { }
            }
        }
        private string tbxIP ;
@@ -195,7 +201,7 @@ namespace TriggerCh1_Dll_Space
        {
            try
            {
-               if (!tcpClient.Connected)
+               if (tcpClient == null || !tcpClient.Connected)
                {
                    bool bCon = connectTCP(tbxIP, tbxPort);
                    if (!bCon)

@@ -205,7 +205,7 @@ namespace TriggerCh1_Dll_Space
                 int nRecvHeader = strrv.IndexOf(strOper);
                 if (nRecvHeader != -1)
                 {
-                    int nTail = strrv.IndexOf(strTail);
+                    int nTail = strrv.IndexOf(strTail, nRecvHeader);
                     if (nTail != -1)
                     {
                         string strOperHex2 = "";
@@ -348,7 +348,7 @@ namespace TriggerCh1_Dll_Space
                     strInfo = "返回不正确：没有包头";
                     stuResultRes.bOK = false;
                     stuResultRes.strInfo1 = strInfo;
-
+                    strrv = "";
 
                 }
 
@@ -368,6 +368,7 @@ namespace TriggerCh1_Dll_Space
         private string AnalysisRecvString3(ref string strrv)
         {
             string strInfo = "";
+            int nRecvHeader = 0;
             try
             {
                 string strOperHex = "";
@@ -376,10 +377,10 @@ namespace TriggerCh1_Dll_Space
                 string strOper = "";
                 UtilConverter.ASCITOHex(strRecvHeader, out strOper);
 
-                int nRecvHeader = strrv.IndexOf(strOper);
-                // The tail is searched from the start of the buffer, not after the header, so a
-                // tail left from an earlier partial frame can pair with a later header.
-                int nTail = strrv.IndexOf(strTail);
+                nRecvHeader = strrv.IndexOf(strOper);
+                // The tail is searched after the header, so a tail left from an earlier partial
+                // frame cannot pair with a later header.
+                int nTail = strrv.IndexOf(strTail, nRecvHeader + 1);
                 if (nRecvHeader != -1)
                 {
                     if (nTail != -1)
@@ -478,8 +479,11 @@ namespace TriggerCh1_Dll_Space
                             else
                             {
                                 strInfo = "返回不正确：校验码不正确";
+                                stuResultRes.bOK = false;
+                                stuResultRes.strInfo1 = strInfo;
                                 // A bad checksum or a wrong command drops the "$" and carries on
-                                // with the recursive parser on the rest.
+                                // with the recursive parser on the rest; a frame it parses there
+                                // gives the result.
                                 strrv = strrv.Substring(nRecvHeader + 2);
                                 if (strrv.Length < 8)
                                 {
@@ -488,11 +492,14 @@ namespace TriggerCh1_Dll_Space
 
 
                                 AnalysisRecvString2(ref strrv);
+                                if (stuResultRes.bOK) strInfo = stuResultRes.strInfo1;
                             }
                         }
                         else
                         {
                             strInfo = "返回不正确：命令符有误";
+                            stuResultRes.bOK = false;
+                            stuResultRes.strInfo1 = strInfo;
                             strrv = strrv.Substring(nRecvHeader + 2);
                             if (strrv.Length < 8)
                             {
@@ -500,6 +507,7 @@ namespace TriggerCh1_Dll_Space
 
                             }
                             AnalysisRecvString2(ref strrv);
+                            if (stuResultRes.bOK) strInfo = stuResultRes.strInfo1;
 
                         }
                     }
@@ -513,10 +521,11 @@ namespace TriggerCh1_Dll_Space
                 }
                 else
                 {
+                    // Without a header nothing in the buffer can start a frame, so it is dropped.
                     strInfo = "返回不正确：没有包头";
                     stuResultRes.bOK = false;
                     stuResultRes.strInfo1 = strInfo;
-
+                    strrv = "";
 
                 }
 
@@ -524,7 +533,12 @@ namespace TriggerCh1_Dll_Space
             }
             catch (Exception e)
             {
-
+                // A frame too short or malformed to parse fails, and its "$" is dropped so the
+                // next header can be found.
+                strInfo = "返回不正确：接收的信息有误";
+                stuResultRes.bOK = false;
+                stuResultRes.strInfo1 = strInfo;
+                strrv = strrv.Substring(nRecvHeader + 2);
             }
             return strInfo;
         }
@@ -1039,9 +1053,9 @@ namespace TriggerCh1_Dll_Space
                        }
                        else if (stringTemp.Equals(@"5"))
                        {
-                           // Only the enabled case is copied into stuTriggerParmRead.eMode; a
-                           // disabled reply leaves it as it was.
                            eMode = BX_struct_space.eTriggerMode.dis;      //输出设置，关闭
+
+                           stuTriggerParmRead.eMode = BX_struct_space.eTriggerMode.dis;      //输出设置，关闭
                        }
                        UtilConverter.HexToASCII(ref strtriggermode, out stringTemp);
                        if (stringTemp.Equals(@"A"))

@@ -183,10 +183,15 @@ public class FrameTests
         Assert.Equal("返回不正确：没有包尾", ob);
         dll.getRecvInfo(frame.Substring(60), ref ob);
         Assert.Equal("返回正确", ob);
+
+        // The tail of a truncated frame before a whole one must not pair with its header.
+        dll.getReadData();
+        dll.getRecvInfo(frame.Substring(60) + frame, ref ob);
+        Assert.Equal("返回正确", ob);
     }
 
     [Fact]
-    public void Reply_BadChecksumIsRefused()
+    public void Reply_BadChecksumOrTooShortFrameIsRefused()
     {
         TriggerCh1_Dll dll = TcpDll();
         dll.getData();
@@ -195,6 +200,12 @@ public class FrameTests
         Assert.Equal("返回不正确：校验码不正确", ob);
         dll.getData();
         Assert.False(Reply(dll, "$000100*03").bOK);
+
+        // A frame without its data fails in place of the last good reply, and the next is read.
+        dll.getData();
+        Assert.True(Reply(dll, "$000103*02").bOK);
+        Assert.False(Reply(dll, "$00*00").bOK);
+        Assert.Equal("配置成功", Reply(dll, "$000100*01").strInfo1);
     }
 
     [Fact]

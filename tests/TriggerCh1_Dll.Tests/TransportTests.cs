@@ -95,7 +95,7 @@ public class TransportTests
             Assert.Equal(eTriggerMode.Autotrig, parm.eTriggerControl);
             Assert.Equal(100000, parm.nInSourceFre);
 
-            // A bad checksum leaves its rest in the buffer; the next command must start clean.
+            // What a bad checksum leaves must not spoil the next command's reply.
             device.Write("$0101*0F\r\n");
             Assert.True(Got(got, "返回不正确：校验码不正确"));
             dll.SendData(dll.GetTriggerStatusData2());
@@ -106,6 +106,12 @@ public class TransportTests
             dll.getTriggerstatus2(ref running, ref freq);
             Assert.True(running);
             Assert.Equal(1000, freq);
+            dll.SendData(dll.ReadFilterData());
+            device.Write("$07000A00140003000400FF00*74\r\n");
+            Assert.True(Got(got, "返回正确"));
+            string width = "", antiShake = "", start = "", end = "", maxInterval = "";
+            dll.getreadFilter(ref width, ref antiShake, ref start, ref end, ref maxInterval);
+            Assert.Equal("10", width);
 
             Assert.True(dll.closeSerialPort());
             Assert.Equal(new object[] { true, false }, status);
