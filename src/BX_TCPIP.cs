@@ -127,7 +127,6 @@ namespace TriggerCh1_Dll_Space
        public static string toHex(byte[] buffer, int length)
        {
            StringBuilder sb = new StringBuilder();
-           byte[] tem = new byte[length];
            for (int i = 0; i < length; i++)
            {
                sb.Append(buffer[i].ToString("X2"));
@@ -169,12 +168,10 @@ namespace TriggerCh1_Dll_Space
            Program.TempStr = Program.TempStr.Replace(" ", "");
            string tmp = string.Empty;
            Program.TempByte = new byte[Program.TempStr.Length / 2];
-           byte[] returnBytes = new byte[Program.TempStr.Length / 2];
-           bool bOk = false;
            for (int i = 0; i < Program.TempStr.Length / 2; i++)
            {
                tmp = Program.TempStr.Substring(i * 2, 2);
-               bOk = byte.TryParse(tmp, System.Globalization.NumberStyles.HexNumber, null, out Program.TempByte[i]);
+               byte.TryParse(tmp, System.Globalization.NumberStyles.HexNumber, null, out Program.TempByte[i]);
            }
            return Program.TempByte;
        }

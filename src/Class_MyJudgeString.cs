@@ -208,12 +208,10 @@ namespace TriggerCh1_Dll_Space
                     int nTail = strrv.IndexOf(strTail, nRecvHeader);
                     if (nTail != -1)
                     {
-                        string strOperHex2 = "";
                         // The four characters after the header are the hex of the two-character
                         // command, for example "01" appears as "3031".
                         string strGetOper = strrv.Substring(nRecvHeader + 2, 4);
-                        UtilConverter.ASCITOHex(this.strOper, out strOperHex2);
-                        if (strOperHex2 == strGetOper)
+                        if (strOperHex == strGetOper)
                         {
                             stuResultRes.strComm = this.strOper;
                             string strCheckNum = strrv.Substring(nTail - 4, 4);
@@ -385,10 +383,8 @@ namespace TriggerCh1_Dll_Space
                 {
                     if (nTail != -1)
                     {
-                        string strOperHex2 = "";
                         string strGetOper = strrv.Substring(nRecvHeader + 2, 4);
-                        UtilConverter.ASCITOHex(this.strOper, out strOperHex2);
-                        if (strOperHex2 == strGetOper)
+                        if (strOperHex == strGetOper)
                         {
                             stuResultRes.strComm = this.strOper;
                             string strCheckNum = strrv.Substring(nTail - 4, 4);
@@ -549,7 +545,6 @@ namespace TriggerCh1_Dll_Space
         /// </summary>
         private string GetResult_triggerstatus(string strCheckContentIn)
         {
-            string strinfo = "";
             string strCheckContent = "";
             UtilConverter.HexToASCII(ref strCheckContentIn, out strCheckContent);
 
@@ -589,7 +584,6 @@ namespace TriggerCh1_Dll_Space
             string strright;
             try
             {
-                strCheckContent = "";
                 UtilConverter.HexToASCII(ref strCheckContentIn, out strCheckContent);
                 strStatus = strCheckContent.Substring(0, 2);
                 if (strStatus == "00")
@@ -665,11 +659,8 @@ namespace TriggerCh1_Dll_Space
            string strInfo = "";
            try
            {
-               DataSource cls_Datasource = new DataSource();
-
                // Offsets count from the start of the frame: two for "$", four for the command,
-               // then the fields; strch is read but not used.
-               string strch = UtilConverter.DivisonStr(str, 2, 4);
+               // then the fields.
                string strFilterWidth = UtilConverter.DivisonStr(str, 6, 8);
                string strFangDouDongWidth = UtilConverter.DivisonStr(str, 14, 8);
                string strStartWidth = UtilConverter.DivisonStr(str, 22, 8);
@@ -956,7 +947,6 @@ namespace TriggerCh1_Dll_Space
        {
            try
            {
-               DataSource cls_Datasource = new DataSource();
                string strstart     //起始命令符
                    = UtilConverter.DivisonStr(str, 2, 4);
 

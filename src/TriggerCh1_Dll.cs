@@ -32,7 +32,7 @@ namespace TriggerCh1_Dll_Space
         /// </summary>
         public bool openSerialPort(string name, string bauValue,string stopBit, string checkBit, string dataBit)
         {
-            bool flag = SerialPortUtils.TransferData(ref bauValue, ref stopBit, ref checkBit, ref dataBit);
+            SerialPortUtils.TransferData(ref bauValue, ref stopBit, ref checkBit, ref dataBit);
 
             // A null or empty name skips opening. The current bopenPort value is returned
             // unchanged, so an earlier successful open is still reported as open.
@@ -289,8 +289,6 @@ namespace TriggerCh1_Dll_Space
             string strOut = "";
             try
             {
-                DataSource dataSource = new DataSource();
-                dataSource.CHNum = strCh;
                 string cmd = "07";
 
                 SetCmd(cmd);
@@ -416,9 +414,6 @@ namespace TriggerCh1_Dll_Space
             string strOut = "";
             try
             {
-                DataSource dataSource = new DataSource();
-
-                dataSource.CHNum = strCh;
                 string cmd = "01";
 
                 SetCmd(cmd);
@@ -439,9 +434,6 @@ namespace TriggerCh1_Dll_Space
             string strOut = "";
             try
             {
-                DataSource dataSource = new DataSource();
-
-                dataSource.CHNum = strCh;
                 string cmd = "04";
 
                 SetCmd(cmd);
@@ -462,9 +454,6 @@ namespace TriggerCh1_Dll_Space
             string strOut = "";
             try
             {
-                DataSource dataSource = new DataSource();
-
-                dataSource.CHNum = strCh;
                 string cmd = "08";
 
                 SetCmd(cmd);
@@ -489,9 +478,6 @@ namespace TriggerCh1_Dll_Space
             string strOut = "";
             try
             {
-                DataSource dataSource = new DataSource();
-
-                dataSource.CHNum = strCh;
                 string cmd = "09";
 
                 SetCmd(cmd);
@@ -510,7 +496,7 @@ namespace TriggerCh1_Dll_Space
         {
             string strcmd = "02";
             SetCmd(strcmd);
-            string strbegin, strcmdhex, strscocktdat, starLast, strValidMax, strOut;
+            string strbegin, strcmdhex, strscocktdat, starLast, strOut;
             UtilConverter.ASCITOHex("$",out strbegin);          //开始     
             UtilConverter.ASCITOHex(strcmd,out strcmdhex);    //具体命令
 
@@ -1039,22 +1025,21 @@ namespace TriggerCh1_Dll_Space
         public bool getrecvstatus(string strrecv, ref _stuReturnRes2 stuResultRes)
         {
 
-            bool bReturn = false;
             if (bconnectTCP)
             {
-                object ob = tcpIP.cls_myJudgeString.RecvRightString(strrecv);
+                tcpIP.cls_myJudgeString.RecvRightString(strrecv);
 
                 stuResultRes = tcpIP.cls_myJudgeString.stuResultRes.MyCopyTo();
             }
             else if (bopenPort)
             {
-                object ob = SerialPortUtils.cls_myJudgeString.RecvRightString(strrecv);
+                SerialPortUtils.cls_myJudgeString.RecvRightString(strrecv);
 
                 stuResultRes = SerialPortUtils.cls_myJudgeString.stuResultRes.MyCopyTo();
             }
 
 
-            return bReturn;
+            return false;
         }
 
 
