@@ -28,20 +28,20 @@ namespace TriggerCh1_Dll_Space
        /// Returns false without touching the socket when the address or port text does not parse;
        /// the port must fit in 0..65535.
        /// </summary>
-       internal bool connectTCP(string tbxIPIn, string tbxPortIn)
+       internal bool connectTCP(string strIPIn, string strPortIn)
        {
            IPAddress ip = null;
-           if (!IPAddress.TryParse(tbxIPIn, out ip))
+           if (!IPAddress.TryParse(strIPIn, out ip))
            { return false; }
            ushort port = 0;
-           if (!ushort.TryParse(tbxPortIn, out port)) return false;
+           if (!ushort.TryParse(strPortIn, out port)) return false;
 
            try
            {
                // The texts are kept so sendData and sendHeartOrder can reconnect later with the
                // same endpoint.
-               tbxIP = tbxIPIn;
-               tbxPort = tbxPortIn;
+               strIP = strIPIn;
+               strPort = strPortIn;
                IPEndPoint ipEndPoint = new IPEndPoint(ip, port);
                if (tcpClient != null) tcpClient.Close();
                tcpClient = new TcpClient();
@@ -142,7 +142,7 @@ namespace TriggerCh1_Dll_Space
        {
            if (tcpClient == null || !tcpClient.Connected)
            {
-               connectTCP(tbxIP, tbxPort);
+               connectTCP(strIP, strPort);
            }
            else
            {
@@ -155,8 +155,8 @@ namespace TriggerCh1_Dll_Space
                catch { }
            }
        }
-       private string tbxIP ;
-       private string tbxPort ;
+       private string strIP ;
+       private string strPort ;
        /// <summary>
        /// Spaces are removed and each pair of characters becomes one byte, so "AA 55 0D" gives
        /// three bytes; an odd trailing character is dropped and a pair that is not hex leaves that
@@ -200,7 +200,7 @@ namespace TriggerCh1_Dll_Space
            {
                if (tcpClient == null || !tcpClient.Connected)
                {
-                   bool bCon = connectTCP(tbxIP, tbxPort);
+                   bool bCon = connectTCP(strIP, strPort);
                    if (!bCon)
                    {
                        return false;

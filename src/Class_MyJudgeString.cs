@@ -50,10 +50,10 @@ namespace TriggerCh1_Dll_Space
                 string strOperHex = "";
                 UtilConverter.ASCITOHex(this.strOper, out strOperHex);
 
-                string strOper = "";
-                UtilConverter.ASCITOHex(strRecvHeader, out strOper);
+                string strRecvHeaderHex = "";
+                UtilConverter.ASCITOHex(strRecvHeader, out strRecvHeaderHex);
 
-                int nRecvHeader = strRecv.IndexOf(strOper);
+                int nRecvHeader = strRecv.IndexOf(strRecvHeaderHex);
 
                 if (nRecvHeader != -1)
                 {
@@ -199,10 +199,10 @@ namespace TriggerCh1_Dll_Space
                 string strOperHex = "";
                 UtilConverter.ASCITOHex(this.strOper, out strOperHex);
 
-                string strOper = "";
-                UtilConverter.ASCITOHex(strRecvHeader, out strOper);
+                string strRecvHeaderHex = "";
+                UtilConverter.ASCITOHex(strRecvHeader, out strRecvHeaderHex);
 
-                int nRecvHeader = strrv.IndexOf(strOper);
+                int nRecvHeader = strrv.IndexOf(strRecvHeaderHex);
                 if (nRecvHeader != -1)
                 {
                     int nTail = strrv.IndexOf(strTail, nRecvHeader);
@@ -372,10 +372,10 @@ namespace TriggerCh1_Dll_Space
                 string strOperHex = "";
                 UtilConverter.ASCITOHex(this.strOper, out strOperHex);
 
-                string strOper = "";
-                UtilConverter.ASCITOHex(strRecvHeader, out strOper);
+                string strRecvHeaderHex = "";
+                UtilConverter.ASCITOHex(strRecvHeader, out strRecvHeaderHex);
 
-                nRecvHeader = strrv.IndexOf(strOper);
+                nRecvHeader = strrv.IndexOf(strRecvHeaderHex);
                 // The tail is searched after the header, so a tail left from an earlier partial
                 // frame cannot pair with a later header.
                 int nTail = strrv.IndexOf(strTail, nRecvHeader + 1);

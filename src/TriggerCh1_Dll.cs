@@ -50,12 +50,12 @@ namespace TriggerCh1_Dll_Space
         /// </summary>
         public bool closeSerialPort()
         {
-            bool flag = SerialPortUtils.CloseSerialPort();
-            if (flag)
+            bool bClosed = SerialPortUtils.CloseSerialPort();
+            if (bClosed)
             {
                 bopenPort = false;
             }
-            return flag;
+            return bClosed;
         }
 
 
