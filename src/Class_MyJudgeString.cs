@@ -678,24 +678,19 @@ namespace TriggerCh1_Dll_Space
                {
                    string stringTemp;
                    UtilConverter.HexToASCII(ref strFilterWidth, out stringTemp);
-                   int n = Convert.ToInt32(stringTemp, 16);
-                   strFilterWidthIn = n.ToString();
+                   strFilterWidthIn = Convert.ToInt32(stringTemp, 16).ToString();
 
                    UtilConverter.HexToASCII(ref strFangDouDongWidth, out stringTemp);
-                   int n6 = Convert.ToInt32(stringTemp, 16);
-                   strFangDouDongWidthIn = n6.ToString();
+                   strFangDouDongWidthIn = Convert.ToInt32(stringTemp, 16).ToString();
 
                    UtilConverter.HexToASCII(ref strStartWidth, out stringTemp);
-                   int n7 = Convert.ToInt32(stringTemp, 16);
-                   strStartWidthIn = n7.ToString();
+                   strStartWidthIn = Convert.ToInt32(stringTemp, 16).ToString();
 
                    UtilConverter.HexToASCII(ref strEndWidth, out stringTemp);
-                   int n8 = Convert.ToInt32(stringTemp, 16);
-                   strEndWidthIn = n8.ToString();
+                   strEndWidthIn = Convert.ToInt32(stringTemp, 16).ToString();
 
                    UtilConverter.HexToASCII(ref strMaxSimpleInter, out stringTemp);
-                   int n9 = Convert.ToInt32(stringTemp, 16);
-                   strMaxSimpleInterIn = n9.ToString();
+                   strMaxSimpleInterIn = Convert.ToInt32(stringTemp, 16).ToString();
 
                    // "3030" is the hex of the ASCII text "00", the device's success code.
                    if (strright != "3030")
